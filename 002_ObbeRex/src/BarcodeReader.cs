@@ -7,8 +7,13 @@ namespace ObbeRex
 {
     public class BarcodeReader : IDisposable
     {
-        readonly NativeReaderPointer _reader;
+        internal readonly NativeReaderPointer _reader;
         private int _key;
+
+        public BarcodeReader()
+        {
+            _reader = NativeMethods.barcodereader_create();
+        }
 
         [DllImport("gdi32.dll")]
         private static extern bool DeleteObject(IntPtr hObject);
