@@ -2,7 +2,6 @@
  * options and reads a region of a libgdiplus image (what GetHbitmap hands under Mono) with zbar. */
 #include <math.h>
 #include <stdlib.h>
-#include <string.h>
 #include <zbar.h>
 
 int GdipGetImageWidth(void *image, unsigned *width);
