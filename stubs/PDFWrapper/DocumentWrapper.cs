@@ -1,6 +1,5 @@
-// Stand-in for the outside PDF library that both parts call: PDFWrapper.DocumentWrapper, and
-// AlrolorPDFWrapper.DocumentWrapper, the same library under 002's name. Debian's poppler-glib
-// reads the document and cairo draws its pages.
+// Stand-in for the outside PDF library that both parts call: PDFWrapper.DocumentWrapper.
+// Debian's poppler-glib reads the document and cairo draws its pages.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -90,12 +89,5 @@ namespace PDFWrapper
                 g_object_unref(obj);
             obj = IntPtr.Zero;
         }
-    }
-}
-
-namespace AlrolorPDFWrapper
-{
-    public class DocumentWrapper : PDFWrapper.DocumentWrapper
-    {
     }
 }
