@@ -131,9 +131,9 @@ namespace ObbeRex
             // GetHbitmap creates a separate GDI bitmap from the managed Bitmap, and this method
             // owns that handle. DeleteObject must follow the native read, or each call leaks one
             // GDI handle.
-            IntPtr b = bitmap.GetHbitmap();
-            int result = NativeMethods.barcodereader_read(_reader, b, x, y, width, height); 
-            DeleteObject(b);
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            int result = NativeMethods.barcodereader_read(_reader, hBitmap, x, y, width, height); 
+            DeleteObject(hBitmap);
             return result;
         }
 
