@@ -50,8 +50,8 @@ static int scan(reader *r, const unsigned char *grey, int w, int h, double deg)
 			view[v * cw + u] = x >= 0 && x < w && y >= 0 && y < h ? grey[y * w + x] : 255;
 		}
 	zbar_image_scanner_t *scanner = zbar_image_scanner_create();
-	zbar_image_scanner_set_config(scanner, 0, ZBAR_CFG_X_DENSITY, r->tryhard ? 1 : 4);
-	zbar_image_scanner_set_config(scanner, 0, ZBAR_CFG_Y_DENSITY, r->tryhard ? 1 : 4);
+	zbar_image_scanner_set_config(scanner, ZBAR_NONE, ZBAR_CFG_X_DENSITY, r->tryhard ? 1 : 4);
+	zbar_image_scanner_set_config(scanner, ZBAR_NONE, ZBAR_CFG_Y_DENSITY, r->tryhard ? 1 : 4);
 	zbar_image_t *image = zbar_image_create();
 	zbar_image_set_format(image, zbar_fourcc('Y', '8', '0', '0'));
 	zbar_image_set_size(image, cw, ch);
